@@ -1,0 +1,38 @@
+using Elderel.Library2.Data;
+using Elderel.Library2.Xml;
+using Elderel.Library2.Utility;
+using Elderel.Library2.Web;
+
+namespace Elderel.Organization
+{
+	/// <summary>
+	/// 组织机构注销。
+	/// </summary>
+	[WebPageAttribute("OrganizationDisable", Description="组织机构注销", Author="lisi", CreateDate="2003-11-5")]
+	public class OrganizationDisablePage : WebBaseXmlPage
+	{
+		public const string ALIAS_NAME = "OrganizationDisable";
+		public OrganizationDisablePage(System.Web.UI.Page webPage)
+			: base(webPage)
+		{
+		}
+
+		protected override void SetData() 
+		{
+		}
+
+		protected override void InitializeData()
+		{
+			base.InitializeData();
+			this.Source = new OrganizationDataSet();
+		}
+
+		protected override void ProcessPage()
+		{
+			string ID = Request.QueryString["ID"].ToString();
+			((OrganizationDataSet)this.Source).SetOrganizationDisable(ID);
+			string _strRetURL = Request.QueryString["RetURL"].ToString();
+			Response.Redirect(_strRetURL);
+		}
+	}
+}

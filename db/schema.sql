@@ -1,0 +1,1 @@
+-- Tables, views and procedures of the application's database (MariaDB, lower_case_table_names=1).

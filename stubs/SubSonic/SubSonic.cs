@@ -31,7 +31,7 @@ namespace SubSonic
         internal static MySqlConnection Open()
         {
             // The shared setting allows zero dates, which would come back as MySqlDateTime; records hold DateTime.
-            MySqlConnectionStringBuilder cs = new MySqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["Elderel"].ConnectionString) { AllowZeroDateTime = false };
+            MySqlConnectionStringBuilder cs = new MySqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["Elderel"].ConnectionString);
             MySqlConnection cn = new MySqlConnection(cs.ConnectionString);
             cn.Open();
             return cn;

@@ -30,9 +30,7 @@ namespace SubSonic
     {
         internal static MySqlConnection Open()
         {
-            // The shared setting allows zero dates, which would come back as MySqlDateTime; records hold DateTime.
-            MySqlConnectionStringBuilder cs = new MySqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["Elderel"].ConnectionString);
-            MySqlConnection cn = new MySqlConnection(cs.ConnectionString);
+            MySqlConnection cn = new MySqlConnection(ConfigurationManager.ConnectionStrings["Elderel"].ConnectionString);
             cn.Open();
             return cn;
         }

@@ -62,11 +62,11 @@ namespace Elderel.Library2.Data
 
 	internal static class Db
 	{
-		// Commands join the connection's open transaction; TINYINT stays a number and dates stay DateTime.
+		// Commands join the connection's open transaction.
 		internal static MySqlConnection Open()
 		{
 			var b = new MySqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["Elderel"].ConnectionString)
-			{ IgnoreCommandTransaction = true, TreatTinyAsBoolean = false, AllowZeroDateTime = false };
+			{ IgnoreCommandTransaction = true };
 			var c = new MySqlConnection(b.ConnectionString);
 			c.Open();
 			return c;

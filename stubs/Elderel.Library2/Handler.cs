@@ -95,8 +95,7 @@ namespace Elderel.Library2.Web
 		public void ProcessRequest(HttpContext ctx)
 		{
 			string page = Path.GetFileNameWithoutExtension(ctx.Request.Path), source = ctx.Request.QueryString["Source"] ?? "";
-			ctx.Response.ContentType = "text/html";
-			ctx.Response.ContentEncoding = Encoding.UTF8;
+			ctx.Response.ContentType = "text/html; charset=utf-8";
 			BaseDataSet data = null;
 			try
 			{
@@ -120,7 +119,7 @@ namespace Elderel.Library2.Web
 					var items = (SelectItemsBaseDataSet)Activator.CreateInstance(Aliases.Find("data", source) ?? throw NotFound(source));
 					data = items;
 					items.SetData(ctx.Request.QueryString["Value"]);
-					ctx.Response.ContentType = "text/xml";
+					ctx.Response.ContentType = "text/xml; charset=utf-8";
 					ctx.Response.Write(Html.ToXml(items));
 				}
 				else if (page.StartsWith("Web") && page.EndsWith("Page") && Enum.TryParse(page.Substring(3, page.Length - 7), out PageStyle style))
@@ -214,16 +213,18 @@ namespace Elderel.Library2.Web
 				}
 				else xslt = v.Item2;
 			}
-			var sw = new StringWriter();
+			var sw = new Utf8Writer();
 			xslt.Transform(XmlReader.Create(new StringReader(xml)), null, sw);
 			return sw.ToString();
 		}
+
+		class Utf8Writer : StringWriter { public override Encoding Encoding => Encoding.UTF8; }
 
 		// The page as HTML, or as its XML with ?Xml=1.
 		internal static void Write(HttpContext ctx, System.Data.DataSet ds, string xslFile, Dictionary<string, object> values, DataTable extra)
 		{
 			string xml = ToXml(ds, PageInfo(ctx, values), extra);
-			if (ctx.Request.QueryString["Xml"] == "1") ctx.Response.ContentType = "text/xml";
+			if (ctx.Request.QueryString["Xml"] == "1") ctx.Response.ContentType = "text/xml; charset=utf-8";
 			ctx.Response.Write(ctx.Request.QueryString["Xml"] == "1" ? xml : Transform(xml, xslFile));
 		}
 

@@ -130,7 +130,7 @@ namespace Elderel.Library2.Data
 	{
 		public EmailConstraint(string tableName, string fieldName, string displayName) : base(tableName, fieldName, displayName) { }
 		public override bool CheckError(string value, int position) =>
-			Result(value.Trim() == "" || Regex.IsMatch(value.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$"), "不是正确的电子邮件地址");
+			Result(value.Trim() == "" || Regex.IsMatch(value.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$"), "的格式不正确");
 	}
 
 	public class UniqueValueConstraint : BaseConstraint

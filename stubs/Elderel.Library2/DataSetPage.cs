@@ -180,7 +180,7 @@ namespace Elderel.Library2.Data
 				}
 				catch (Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException)
 				{
-					ErrorObjects.Add(new BaseErrorObject(t.TableName, name, name + "的格式不正确", position));
+					ErrorObjects.Add(new BaseErrorObject(t.TableName, name, (Constraints.FirstOrDefault(k => k.FieldName == name)?.DisplayName ?? name) + "的格式不正确", position));
 					continue;
 				}
 				if (!Equals(row[c], v)) row[c] = v;

@@ -71,7 +71,14 @@ namespace Elderel.Library2.Data
 		public virtual string CharOrderFieldName => "";
 		public virtual string GetOrderFieldName(int index) => "";
 		public virtual string GetXslFile(PageStyle style, bool isIe) => "";
-		public virtual string GetDefaultPage(PageStyle style, bool isPost) => RetURL ?? "WebListPage.aspx?Source=" + Alias;
+		// RetURL, else the saved record's detail page, else the list.
+		public virtual string GetDefaultPage(PageStyle style, bool isPost)
+		{
+			DataRow row = style == PageStyle.Delete ? null : Tables[TableName]?.Rows.Cast<DataRow>().FirstOrDefault();
+			return RetURL ?? (row != null && Allows(PageStyle.Detail)
+				? "WebDetailPage.aspx?Source=" + Alias + "&ID=" + HttpUtility.UrlEncode(Html.Format(row[Db.Split(KeyFields)[0]]))
+				: "WebListPage.aspx?Source=" + Alias);
+		}
 
 		protected virtual void AddCodeTable(StringCollection codeTables) { }
 

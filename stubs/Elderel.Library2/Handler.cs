@@ -35,7 +35,7 @@ namespace Elderel.Library2.Xml
 		public string TransformAll(bool isIe, int style)
 		{
 			InitializeData();
-			string html = Html.Transform(Html.ToXml(Page.Source, Html.PageInfo(HttpContext.Current, null)), Page.IeXslFile);
+			string html = Html.Render(HttpContext.Current, Page.Source, Page.IeXslFile, null, null);
 			string name = null;
 			GetResourceName(TransformPos.Clip, ref name);
 			if (name == null) return html;
@@ -178,7 +178,7 @@ namespace Elderel.Library2.Web
 			return sb.ToString();
 		}
 
-		// One PageInfo row: every query-string value, Page (file name), Url, UserName, and the page's own values.
+		// One PageInfo row: every query-string value, PageName (file name), Url, UserName, and the page's own values.
 		internal static DataTable PageInfo(HttpContext ctx, Dictionary<string, object> values)
 		{
 			var t = new DataTable("PageInfo");
@@ -190,7 +190,7 @@ namespace Elderel.Library2.Web
 				r[name] = Format(value);
 			}
 			foreach (string k in ctx.Request.QueryString.AllKeys) Add(k, ctx.Request.QueryString[k]);
-			Add("Page", Path.GetFileNameWithoutExtension(ctx.Request.Path));
+			Add("PageName", Path.GetFileNameWithoutExtension(ctx.Request.Path));
 			Add("Url", ctx.Request.RawUrl);
 			Add("UserName", SessionGbl.Current.Info.UserName);
 			foreach (var v in values ?? new Dictionary<string, object>()) Add(v.Key, v.Value);
@@ -221,12 +221,16 @@ namespace Elderel.Library2.Web
 		class Utf8Writer : StringWriter { public override Encoding Encoding => Encoding.UTF8; }
 
 		// The page as HTML, or as its XML with ?Xml=1.
-		internal static void Write(HttpContext ctx, System.Data.DataSet ds, string xslFile, Dictionary<string, object> values, DataTable extra)
+		internal static string Render(HttpContext ctx, System.Data.DataSet ds, string xslFile, Dictionary<string, object> values, DataTable extra)
 		{
 			string xml = ToXml(ds, PageInfo(ctx, values), extra);
-			if (ctx.Request.QueryString["Xml"] == "1") ctx.Response.ContentType = "text/xml; charset=utf-8";
-			ctx.Response.Write(ctx.Request.QueryString["Xml"] == "1" ? xml : Transform(xml, xslFile));
+			if (ctx.Request.QueryString["Xml"] != "1") return Transform(xml, xslFile);
+			ctx.Response.ContentType = "text/xml; charset=utf-8";
+			return xml;
 		}
+
+		internal static void Write(HttpContext ctx, System.Data.DataSet ds, string xslFile, Dictionary<string, object> values, DataTable extra) =>
+			ctx.Response.Write(Render(ctx, ds, xslFile, values, extra));
 
 		// Form fields named TABLE.FIELD; the n-th value of a repeated name goes to row n.
 		internal static System.Data.DataSet ReadPost(NameValueCollection form)

@@ -72,21 +72,27 @@ namespace Elderel.Library2.Data
 			base.Add(constraint);
 		}
 
-		// Checks each posted row of the constraint's table; a value equal to the stored one is not checked again.
+		// Checks each posted row of the constraint's table (a field that is not posted is added with the row's value);
+		// a value equal to the stored one is not checked again.
 		public void CheckFirst(ErrorObjectCollection errors, DataSet post)
 		{
 			foreach (BaseConstraint c in this)
 			{
 				c.PostDataSet = post;
-				DataTable t = post.Tables[c.TableName];
-				if (t == null || !t.Columns.Contains(c.FieldName)) continue;
-				DataTable own = owner.Tables[c.TableName];
+				DataTable t = post.Tables[c.TableName], own = owner.Tables[c.TableName];
+				bool held = own != null && own.Columns.Contains(c.FieldName);
+				if (t == null || !held && !t.Columns.Contains(c.FieldName)) continue;
+				if (!t.Columns.Contains(c.FieldName))
+				{
+					t.Columns.Add(c.FieldName);
+					for (int i = 0; i < t.Rows.Count && i < own.Rows.Count; i++) t.Rows[i][c.FieldName] = Html.Format(own.Rows[i][c.FieldName]);
+				}
 				for (int i = 0; i < t.Rows.Count; i++)
 				{
+					DataRow row = held && i < own.Rows.Count ? own.Rows[i] : null;
 					string value = t.Rows[i][c.FieldName].ToString();
-					if (own != null && i < own.Rows.Count && own.Columns.Contains(c.FieldName)
-						&& (own.Rows[i].RowState == DataRowState.Modified || own.Rows[i].RowState == DataRowState.Unchanged)
-						&& Html.Format(own.Rows[i][c.FieldName, DataRowVersion.Original]) == value)
+					if (row != null && (row.RowState == DataRowState.Modified || row.RowState == DataRowState.Unchanged)
+						&& Html.Format(row[c.FieldName, DataRowVersion.Original]) == value)
 						continue;
 					if (!c.CheckError(value, i)) errors.Add(c.NewErrorObject(i));
 				}

@@ -7,6 +7,7 @@
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform"
     xmlns:msxsl="urn:schemas-microsoft-com:xslt" exclude-result-prefixes="msxsl">
   <xsl:output method="html" encoding="utf-8" indent="no"/>
+  <xsl:variable name="data" select="/Data"/>
   <xsl:variable name="info" select="/Data/PageInfo"/>
   <xsl:variable name="source" select="$info/Source"/>
 
@@ -36,7 +37,7 @@
     <xsl:param name="f"/>
     <xsl:variable name="v" select="$row/*[name()=$f/@n]"/>
     <xsl:choose>
-      <xsl:when test="$f/@code"><xsl:value-of select="/Data/*[name()=$f/@code][CODE_VALUE=$v]/CODE_NAME"/></xsl:when>
+      <xsl:when test="$f/@code"><xsl:value-of select="$data/*[name()=$f/@code][CODE_VALUE=$v]/CODE_NAME"/></xsl:when>
       <xsl:when test="$f/@type='pick'"><xsl:value-of select="$row/*[name()=concat($f/@n,'_NAME')]"/></xsl:when>
       <xsl:when test="$f/@type='yesno'"><xsl:if test="$v='1'">是</xsl:if><xsl:if test="$v='0'">否</xsl:if></xsl:when>
       <xsl:otherwise><xsl:value-of select="$v"/></xsl:otherwise>
@@ -59,7 +60,7 @@
         </xsl:for-each>
       </select>
       <input name="SearchValue" value="{$info/SearchValue}"/> <input type="submit" value="查询"/>
-      <xsl:if test="$info/CanInsert=1"> <a href="WebInsertPage.aspx?Source={$source}">新增</a></xsl:if>
+      <xsl:if test="$info/CanInsert=1">&#160;<a href="WebInsertPage.aspx?Source={$source}">新增</a></xsl:if>
     </form>
     <table class="grid">
       <tr>
@@ -112,7 +113,7 @@
                       <option value=""/>
                       <xsl:variable name="options">
                         <xsl:choose>
-                          <xsl:when test="@code"><xsl:for-each select="/Data/*[name()=current()/@code]"><o v="{CODE_VALUE}"><xsl:value-of select="CODE_NAME"/></o></xsl:for-each></xsl:when>
+                          <xsl:when test="@code"><xsl:for-each select="$data/*[name()=current()/@code]"><o v="{CODE_VALUE}"><xsl:value-of select="CODE_NAME"/></o></xsl:for-each></xsl:when>
                           <xsl:otherwise><o v="1">是</o><o v="0">否</o></xsl:otherwise>
                         </xsl:choose>
                       </xsl:variable>
@@ -138,7 +139,7 @@
           </xsl:choose>
         </xsl:for-each>
       </table>
-      <p><input type="submit" value="{$button}"/> <a href="javascript:history.back()">返回</a></p>
+      <p><input type="submit" value="{$button}"/>&#160;<a href="javascript:history.back()">返回</a></p>
     </form>
   </xsl:template>
 

@@ -52,7 +52,7 @@ web_start() {
   echo $! > "$RUN/fcgi.pid"
   nginx -c "$RUN/nginx.conf"
   for i in $(seq 120); do
-    curl -s -o /dev/null "http://127.0.0.1:$WEB_PORT/Library/WebInitPage.aspx?Source=LoginPage" && break
+    curl -sf -o /dev/null "http://127.0.0.1:$WEB_PORT/Library/WebInitPage.aspx?Source=LoginPage" && break
     sleep 0.5
   done
 }

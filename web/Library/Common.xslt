@@ -44,14 +44,16 @@
     </xsl:choose>
   </xsl:template>
 
-  <!-- A table of $rows with the columns $cols, links to the record pages the data set allows, search and paging. -->
+  <!-- A table of $rows with the columns $cols, links to the record pages the data set allows, paging, and a search form
+       unless $search is false(). -->
   <xsl:template name="list">
     <xsl:param name="rows"/>
     <xsl:param name="cols"/>
+    <xsl:param name="search" select="true()"/>
     <xsl:variable name="c" select="msxsl:node-set($cols)/f"/>
     <xsl:variable name="key" select="$info/Key"/>
     <xsl:variable name="base" select="concat('WebListPage.aspx?Source=', $source, '&amp;ID=', $info/ID, '&amp;SearchField=', $info/SearchField, '&amp;SearchValue=', $info/SearchValue)"/>
-    <form method="get" action="WebListPage.aspx">
+    <form method="get" action="WebListPage.aspx"><xsl:if test="not($search)"><xsl:attribute name="style">display:none</xsl:attribute></xsl:if>
       <input type="hidden" name="Source" value="{$source}"/>
       <input type="hidden" name="ID" value="{$info/ID}"/>
       <select name="SearchField">

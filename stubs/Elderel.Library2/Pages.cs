@@ -82,11 +82,10 @@ namespace Elderel.Library2.Web
 		}
 	}
 
-	// The module reads no data rights; the user they would belong to is kept.
+	// The module reads no data rights, so there is nothing to load.
 	public class DataRight
 	{
-		internal object UserID;
-		public void Initialize(object userId) { UserID = userId; }
+		public void Initialize(object userId) { }
 	}
 
 	public abstract class WebBasePage
@@ -123,7 +122,7 @@ namespace Elderel.Library2.Web
 			return true;
 		}
 
-		protected bool IsPost => Request.HttpMethod == "POST";
+		internal bool IsPost => Request.HttpMethod == "POST";
 	}
 
 	public class WebBaseXmlPage : WebBasePage

@@ -65,10 +65,10 @@ namespace Elderel.Library2.Web
 			using (MySqlConnection conn = Db.Open())
 			{
 				var ds = new System.Data.DataSet();
-				foreach (DataRow r in Db.Load(ds, "F", Db.Cmd(conn, "SELECT PF_FN_ID FROM SYS_PART_FUNC WHERE PF_IS_FUNC = 1 AND PF_PART_ID IN " + parts, userId)).Rows)
+				foreach (DataRow r in Db.Load(ds, "F", Db.Cmd(conn, "SELECT PF_FN_ID FROM SYS_PART_FUNC WHERE PF_PART_ID IN " + parts, userId)).Rows)
 					functions.Add(r[0].ToString());
 				foreach (DataRow r in Db.Load(ds, "S", Db.Cmd(conn, "SELECT SF_FN_ID, SF_NAME_ID FROM SYS_SUB_FUNC JOIN SYS_PART_SUB_FUNC ON PSF_SF_ID = SF_ID " +
-					"WHERE PSF_IS_FUNC = 1 AND PSF_PART_ID IN " + parts, userId)).Rows)
+					"WHERE PSF_PART_ID IN " + parts, userId)).Rows)
 					subFunctions.Add(r[0] + "/" + r[1]);
 			}
 		}

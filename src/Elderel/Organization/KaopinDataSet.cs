@@ -27,11 +27,11 @@ namespace Elderel.Organization
 			base.TableInfo.ResolveDataSet = this;
 
 			//添加非空检查
-			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN_REASON", "SK_USER_ID", "被考评者"));
-			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN_REASON", "SK_KR_ID", "考评原因"));
-			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN_REASON", "SK_DATE", "考评时间"));
-			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN_REASON", "SK_KAOPIN_MAN", "考评人"));
-			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN_REASON", "SK_FENZHI", "考评分值"));
+			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN", "SK_USER_ID", "被考评者"));
+			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN", "SK_KR_ID", "考评原因"));
+			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN", "SK_DATE", "考评时间"));
+			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN", "SK_KAOPIN_MAN", "考评人"));
+			this.Constraints.Add(new NotEmptyConstraint("SYS_KAOPIN", "SK_FENZHI", "考评分值"));
 			//添加中间查询项目
 			this.MidSearchFields.Add("SYS_KAOPIN", "SK_USER_ID", "被考评者", "UR");
 			this.MidSearchFields.Add("SYS_KAOPIN", "SK_KR_ID", "考评原因", "KR");

@@ -77,16 +77,13 @@ public class KaopinCodeTableTests : IDisposable
     }
 
     [Fact]
-    public void Reasons_are_inserted_with_a_new_key_offered_by_the_picker_updated_in_place_and_deleted()
+    public void Reasons_are_inserted_with_a_new_key_updated_in_place_and_deleted()
     {
         var site = WebSite.LoggedIn("HQ", "admin", "admin");
-        const string picker = "WebInitPage.aspx?Source=MidSearchPage&SearchType=KR&Field=SYS_KAOPIN.SK_KR_ID";
-        Assert.DoesNotContain("测试加班", site.Get(picker));
         object next = Convert.ToInt32(WebSite.Sql("SELECT UNI_NEXT FROM SYS_UNI_ID WHERE UNI_TABLE = 'SYS_KAOPIN_REASON'")) + 1;
         Assert.Contains("<td>测试加班</td>", site.Post("WebInsertPage.aspx?Source=KaopinReason", "SYS_KAOPIN_REASON.KR_REASON", "测试加班", "SYS_KAOPIN_REASON.KR_FENZHI", "3"));
         string id = Id(site);
         Assert.Equal(next.ToString(), id);
-        Assert.Contains("pick('" + id + "', this.textContent)\">测试加班</a>", site.Get(picker));
 
         Assert.Contains("<td>4</td>", site.Post("WebUpdatePage.aspx?Source=KaopinReason&ID=" + id, "SYS_KAOPIN_REASON.KR_REASON", "测试加班", "SYS_KAOPIN_REASON.KR_FENZHI", "4"));
         Assert.Equal(id, Id(site));

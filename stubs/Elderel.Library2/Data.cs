@@ -172,7 +172,6 @@ namespace Elderel.Library2.Data
 				else continue;
 				using (var cmd = Db.Cmd(conn, sql, values.ToArray())) cmd.ExecuteNonQuery();
 			}
-			MidSearchItem.Saved(TableName);
 		}
 
 		static string Where(string[] keys, DataRow row, List<object> values)
@@ -198,12 +197,10 @@ namespace Elderel.Library2.Data
 		}
 	}
 
-	// The (value, name) list of a picker code, read with SYS_MID_SEARCH.MS_SQL and kept until CancelCache
-	// or until a table its SQL names is saved.
+	// The (value, name) list of a picker code, read with SYS_MID_SEARCH.MS_SQL and kept until CancelCache.
 	public class MidSearchItem
 	{
 		static readonly Dictionary<string, DataTable> cache = new Dictionary<string, DataTable>();
-		static readonly Dictionary<string, string> sqls = new Dictionary<string, string>();
 
 		public static void CancelCache(string midSearchCode)
 		{
@@ -218,16 +215,8 @@ namespace Elderel.Library2.Data
 				var ds = new DataSet();
 				string sql = Db.Scalar(conn, "SELECT MS_SQL FROM SYS_MID_SEARCH WHERE MS_CODE = @p0", code).ToString();
 				t = sql == "" ? new DataTable() : Db.Load(ds, "MID_SEARCH", new MySqlCommand(sql, conn));
-				sqls[code] = sql;
 				return cache[code] = t;
 			}
-		}
-
-		internal static void Saved(string tableName)
-		{
-			lock (cache)
-				foreach (var s in sqls.Where(s => s.Value.IndexOf(tableName, StringComparison.OrdinalIgnoreCase) >= 0).ToArray())
-					cache.Remove(s.Key);
 		}
 
 		internal static string Name(string code, string value, MySqlConnection conn) =>

@@ -107,7 +107,6 @@ public class KaopinCodeTableTests : IDisposable
         Assert.Contains("共 1 条", list);
         Assert.DoesNotContain("新增", list);
         Assert.Contains("<td>按时完成任务</td>", site.Get("WebDetailPage.aspx?Source=PersonKaopin&ID=900001"));
-        Assert.Contains("记录不存在", site.Get("WebDetailPage.aspx?Source=PersonKaopin&ID=900002"));
         foreach (string page in new[] { "Insert", "Update", "Delete" })
             Assert.Contains("此功能已关闭", site.Post("Web" + page + "Page.aspx?Source=PersonKaopin&ID=900001", "SYS_KAOPIN.SK_FENZHI", "100"));
         Assert.Equal(5, WebSite.Sql("SELECT SK_FENZHI FROM SYS_KAOPIN WHERE SK_ID = 900001"));

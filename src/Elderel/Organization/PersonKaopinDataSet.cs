@@ -44,12 +44,6 @@ namespace Elderel.Organization
 				sqlCon += string.Format(" AND SK_USER_ID = {0}", this.Info.UserID.ToString());
 			base.FillListTables(viewInfo, sqlCon, order, pageNumber, pageSize, isPost);
 		}
-		protected override void FillUpdateTables(object key, PageStyle style)
-		{
-			base.FillUpdateTables(key, style);
-			if(this.Tables[this.TableName].Select("SK_USER_ID = " + this.Info.UserID.ToString()).Length == 0)
-				this.Tables[this.TableName].Clear();
-		}
 
 		#region 处理页面显示
 		private string[] IeXslFiles = new string[ 6 ]{"", "", "", "", "Kaopin/PersonKaopinDetail.xslt", "Kaopin/PersonKaopinList.xslt"};

@@ -52,6 +52,7 @@ namespace Elderel.Organization
         protected override void FillUpdateTables(DataSet updateSet)
         {// 用户角色
 
+            this.FunctionRight.CheckSubFunction("06", "26");
             // This saves the user ID for GetDefaultPage, which redirects after the post.
             userID = updateSet.Tables[TableName].Rows[0]["USER_ID"].ToString();	
             this.TableInfo.SetKeyValueAndFill(this.DbConnection, userID, this);
@@ -71,7 +72,7 @@ namespace Elderel.Organization
             string selectedParts = updateSet.Tables["SELECT_PART"].Rows[0][0].ToString();
             // The selection is a comma-separated list of role IDs, for example "3,7" gives two
             // rows.
-            string[] parts = selectedParts.Split(',');
+            string[] parts = selectedParts.Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries);
             DataRow newRow;
             for(int n=0; n<parts.Length; n++)
             {

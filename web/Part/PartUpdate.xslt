@@ -1,0 +1,5 @@
+<?xml version="1.0" encoding="utf-8"?>
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+  <xsl:import href="PartInsert.xslt"/>
+  <xsl:variable name="title">修改角色</xsl:variable>
+</xsl:stylesheet>

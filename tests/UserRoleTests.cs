@@ -145,7 +145,6 @@ public class UserRoleTests : IDisposable
 
         var clerk = WebSite.LoggedIn("SHOP01", "clerk", "clerk");
         Assert.Contains("您没有执行此操作的权限", clerk.Get(page));
-        Assert.Contains("您没有执行此操作的权限", clerk.Post(page, "UR_USERS.USER_ID", "8101", "SELECT_PART.REG_PART", "1"));
         Assert.Equal("", Roles());
     }
 

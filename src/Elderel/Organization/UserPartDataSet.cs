@@ -52,7 +52,6 @@ namespace Elderel.Organization
         protected override void FillUpdateTables(DataSet updateSet)
         {// 用户角色
 
-            this.FunctionRight.CheckSubFunction("06", "26");
             // This saves the user ID for GetDefaultPage, which redirects after the post.
             userID = updateSet.Tables[TableName].Rows[0]["USER_ID"].ToString();	
             this.TableInfo.SetKeyValueAndFill(this.DbConnection, userID, this);

@@ -63,3 +63,28 @@ INSERT INTO SYS_MID_SEARCH VALUES
 ('UR', 'SELECT USER_ID, USER_NAME FROM UR_USERS ORDER BY USER_ID'),
 ('SX', 'SELECT CODE_VALUE, CODE_NAME FROM CD_REGION ORDER BY CODE_VALUE'),
 ('KR', 'SELECT KR_ID, KR_REASON FROM SYS_KAOPIN_REASON ORDER BY KR_ID');
+
+-- Seed of the src/Organization library.
+INSERT INTO Depts VALUES
+  ('1', 'Head Office', 1, NULL), ('2', 'Sales', 2, '1'), ('3', 'Engineering', 3, '1'), ('4', 'North Sales', 1, '2');
+INSERT INTO Positions VALUES
+  ('P1', 'Manager', 'Leads a department', 0), ('P2', 'Clerk', 'Office work', 0),
+  ('P3', 'Engineer', 'Builds the products', 0), ('P9', 'Courier', 'No longer used', 1);
+INSERT INTO Users VALUES
+  ('u1', 'Alice', '1', 'P1', 0), ('u2', 'Bob', '2', 'P1', 0), ('u3', 'Carol', '2', 'P2', 0),
+  ('u4', 'Dave', '2', 'P2', 1), ('u5', 'Erin', '3', 'P3', 0), ('u6', 'Frank', '4', 'P2', 0);
+INSERT INTO Station VALUES
+  ('S1', 'Board room', 'Management', 'P1'), ('S2', 'Front desk', 'Reception and filing', 'P2'),
+  ('S3', 'Workshop', 'Assembly line', 'P3');
+INSERT INTO RoleDepts VALUES
+  ('u2', 'Sales_Manager', '2'), ('u2', 'Sales_Manager', '4'), ('u3', 'Sales_Manager', '4');
+
+INSERT INTO City VALUES (1, 'Taipei'), (2, 'Taichung'), (3, 'Tainan'), (4, 'Kaohsiung');
+INSERT INTO Organization (OrganizationId, ParOrganizationId, OrganizationName, Sort, Enable, CityId, CreateDate, UpdateUser) VALUES
+  (1, 0, 'Head Office', 1, 1, 1, '2024-01-02 09:00:00', 'admin'),
+  (2, 1, 'North Branch', 2, 1, 1, '2024-01-02 09:00:00', 'admin'),
+  (3, 1, 'South Branch', 4, 1, 4, '2024-01-02 09:00:00', 'admin'),
+  (4, 2, 'Taipei Shop', 3, 1, 1, '2024-01-05 09:00:00', 'admin'),
+  (5, 3, 'Kaohsiung Shop', 5, 1, 4, '2024-01-05 09:00:00', 'admin');
+INSERT INTO OrganizationControlCity VALUES (1, 1), (1, 2), (1, 3), (1, 4), (2, 1), (2, 2), (3, 3), (3, 4);
+INSERT INTO RoleOrganization VALUES (1, 1), (1, 2), (1, 3), (1, 4), (1, 5), (2, 2), (2, 4), (3, 3), (3, 5);

@@ -220,14 +220,8 @@ namespace Elderel.Library2.Web
 
 		class Utf8Writer : StringWriter { public override Encoding Encoding => Encoding.UTF8; }
 
-		// The page as HTML, or as its XML with ?Xml=1.
-		internal static string Render(HttpContext ctx, System.Data.DataSet ds, string xslFile, Dictionary<string, object> values, DataTable extra)
-		{
-			string xml = ToXml(ds, PageInfo(ctx, values), extra);
-			if (ctx.Request.QueryString["Xml"] != "1") return Transform(xml, xslFile);
-			ctx.Response.ContentType = "text/xml; charset=utf-8";
-			return xml;
-		}
+		internal static string Render(HttpContext ctx, System.Data.DataSet ds, string xslFile, Dictionary<string, object> values, DataTable extra) =>
+			Transform(ToXml(ds, PageInfo(ctx, values), extra), xslFile);
 
 		internal static void Write(HttpContext ctx, System.Data.DataSet ds, string xslFile, Dictionary<string, object> values, DataTable extra) =>
 			ctx.Response.Write(Render(ctx, ds, xslFile, values, extra));

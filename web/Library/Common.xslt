@@ -3,7 +3,7 @@
      global variable "title" and one template <xsl:template match="Data" mode="body">, and there calls "list", "form" or
      "detail" with the rows and a field list such as <f n="USER_NAME">Name</f>; attribute type="code|pick|date|yesno|password|
      hidden|textarea|show" with code="CD_..." or pick="OG" picks the input. The page's XML is /Data: one element per row,
-     named after its table, plus PageInfo (query values, Table, Key, Can*, paging) and ErrorTable; add ?Xml=1 to see it. -->
+     named after its table, plus PageInfo (query values, Table, Key, Can*, paging) and ErrorTable. -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform"
     xmlns:msxsl="urn:schemas-microsoft-com:xslt" exclude-result-prefixes="msxsl">
   <xsl:output method="html" encoding="utf-8" indent="no"/>

@@ -6,6 +6,9 @@ using System.Net.Http;
 using MySqlConnector;
 using Xunit;
 
+// The site's login keeps the last user's id in a static field, so test classes log in one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // One browser session on the started site: log in, get pages and post forms (redirects are followed, cookies kept).
 public class WebSite
 {

@@ -183,6 +183,10 @@ namespace Elderel.Library2.Exceptions
 	// Shown as an error page (Library/Error.xslt) instead of a stack trace.
 	public class ErrorPageException : Exception
 	{
+		public ErrorPageException() { }
+		// The error's title is also the page's title.
+		internal ErrorPageException(string title, string body) { ErrorTitle = PageTitle = title; ErrorBody = body; }
+
 		public string ErrorTitle { get; set; } = "错误";
 		public string ErrorBody { get; set; } = "请求无法完成。";
 		public string PageTitle { get; set; } = "错误";

@@ -16,9 +16,6 @@ namespace Elderel.Library2.Data
 	{
 		internal const int PageSize = 20;
 
-		static ErrorPageException Refuse(string title, string body) =>
-			new ErrorPageException { ErrorTitle = title, PageTitle = title, ErrorBody = body };
-
 		string Xsl(PageStyle style)
 		{
 			string xsl = GetXslFile(style, true);
@@ -45,9 +42,9 @@ namespace Elderel.Library2.Data
 			RetURL = req.QueryString["RetURL"];
 			Key = req.QueryString["ID"];
 			if (SupportFunction && !FunctionRight.Has(FunctionKey))
-				throw Refuse("无权访问", "您没有使用此功能的权限。");
+				throw new ErrorPageException("无权访问", "您没有使用此功能的权限。");
 			if (!Allows(style))
-				throw Refuse("页面不可用", "此功能已关闭。");
+				throw new ErrorPageException("页面不可用", "此功能已关闭。");
 			bool post = req.HttpMethod == "POST";
 			if (style == PageStyle.List) List(req, post);
 			else if (post && Save(style, req)) { ctx.Response.Redirect(GetDefaultPage(style, true)); return; }
@@ -55,7 +52,7 @@ namespace Elderel.Library2.Data
 			else if (!post)
 			{
 				FillUpdateTables(Key, style);
-				if (Tables[TableName] == null || Tables[TableName].Rows.Count == 0) throw Refuse("记录不存在", "找不到要显示的记录。");
+				if (Tables[TableName] == null || Tables[TableName].Rows.Count == 0) throw new ErrorPageException("记录不存在", "找不到要显示的记录。");
 				if (style == PageStyle.Detail) Details();
 			}
 			ProcessCodeTables();
@@ -74,7 +71,7 @@ namespace Elderel.Library2.Data
 			var codes = new StringCollection();
 			AddDetailListTable(sqls, codes, Key);
 			for (int i = 0; i < sqls.Count; i++) BrowseInfo.ChangeSql(sqls[i], "DETAIL" + i, DbConnection, this);
-			foreach (string name in codes) BrowseInfo.ChangeSql("SELECT CODE_VALUE, CODE_NAME FROM " + name, name, DbConnection, this);
+			LoadCodeTables(codes);
 		}
 
 		// Search (SearchField, SearchValue), initial letter (Char), order (Order, Desc) and page (Page) reach FillListTables.
@@ -110,7 +107,7 @@ namespace Elderel.Library2.Data
 			{
 				if (style == PageStyle.Insert) FillInsertTables(true);
 				else FillUpdateTables(PostDataSet);
-				if (Tables[TableName] == null || Tables[TableName].Rows.Count == 0) throw Refuse("记录不存在", "找不到要修改的记录。");
+				if (Tables[TableName] == null || Tables[TableName].Rows.Count == 0) throw new ErrorPageException("记录不存在", "找不到要修改的记录。");
 				Merge();
 				SettingConstraints(style == PageStyle.Insert ? UpdateKind.Insert : UpdateKind.Update);
 				MidSearchFields.AddConstraints(Constraints, PostDataSet);

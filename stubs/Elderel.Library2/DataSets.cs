@@ -86,6 +86,11 @@ namespace Elderel.Library2.Data
 		{
 			var names = new StringCollection();
 			AddCodeTable(names);
+			LoadCodeTables(names);
+		}
+
+		internal void LoadCodeTables(StringCollection names)
+		{
 			foreach (string name in names)
 				BrowseInfo.ChangeSql("SELECT CODE_VALUE, CODE_NAME FROM " + name, name, DbConnection, this);
 		}
@@ -238,7 +243,7 @@ namespace Elderel.Library2.Data
 		{
 			for (string p = destId; p != "" && p != "-1"; p = Get(parent, p).ToString())
 				if (p == moveId)
-					throw new ErrorPageException { ErrorTitle = "操作错误", PageTitle = "操作错误", ErrorBody = "目标不能是该项本身或它的下级。" };
+					throw new ErrorPageException("操作错误", "目标不能是该项本身或它的下级。");
 		}
 
 		public void SetAddedRow(DataRow row)
@@ -265,10 +270,11 @@ namespace Elderel.Library2.Data
 		{
 			CheckTarget(moveId, destId);
 			BeginWork();
+			int childLayer = LayerOf(destId) + 1;
 			foreach (string child in Children(moveId))
 			{
 				Set(parent + " = @p1", child, destId);
-				SetLayer(child, LayerOf(destId) + 1);
+				SetLayer(child, childLayer);
 			}
 			Set(uniteField + " = @p1, " + activeField + " = 0, " + leaf + " = 1", moveId, destId);
 			FixLeaf(destId);

@@ -144,7 +144,7 @@ namespace Elderel.Library2.Web
 		}
 
 		static ErrorPageException NotFound(string name) =>
-			new ErrorPageException { ErrorTitle = "页面不存在", PageTitle = "页面不存在", ErrorBody = "找不到页面 " + name + "。" };
+			new ErrorPageException("页面不存在", "找不到页面 " + name + "。");
 	}
 
 	internal static class Html

@@ -78,7 +78,7 @@ namespace Elderel.Library2.Web
 		public void CheckSubFunction(string fnId, string nameId)
 		{
 			if (!subFunctions.Contains(fnId + "/" + nameId))
-				throw new ErrorPageException { ErrorTitle = "无权操作", PageTitle = "无权操作", ErrorBody = "您没有执行此操作的权限。" };
+				throw new ErrorPageException("无权操作", "您没有执行此操作的权限。");
 		}
 	}
 

@@ -79,7 +79,9 @@ public class UserRoleTests : IDisposable
     public void A_user_sees_and_changes_only_their_own_personal_info()
     {
         var site = WebSite.LoggedIn("HQ", "urself", "pw");
-        Assert.Contains("<td>自助</td>", site.Get("WebDetailPage.aspx?Source=PersoanlInfo&ID=1"));
+        string detail = site.Get("WebDetailPage.aspx?Source=PersoanlInfo&ID=1");
+        Assert.Contains("<td>自助</td>", detail);
+        Assert.DoesNotContain("返回列表", detail);
         Assert.Contains("<li>电子邮件的格式不正确</li>", Users(site, "WebUpdatePage.aspx?Source=PersoanlInfo&ID=1", "USER_EMAIL", "x@"));
         Users(site, "WebUpdatePage.aspx?Source=PersoanlInfo&ID=1", "USER_NAME", "自助改", "USER_PHONE", "010-1");
         Assert.Equal("自助改 010-1 8101", Value("SELECT CONCAT(USER_NAME, ' ', USER_PHONE, ' ', USER_UPDATE_ID) FROM UR_USERS WHERE USER_ID = 8101"));

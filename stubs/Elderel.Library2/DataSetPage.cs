@@ -60,7 +60,7 @@ namespace Elderel.Library2.Data
 			PageValues["Table"] = TableName;
 			PageValues["Key"] = Db.Split(KeyFields).FirstOrDefault();
 			PageValues["Disable"] = (int)DisablePage;
-			foreach (PageStyle s in new[] { PageStyle.Insert, PageStyle.Update, PageStyle.Delete, PageStyle.Detail })
+			foreach (PageStyle s in new[] { PageStyle.Insert, PageStyle.Update, PageStyle.Delete, PageStyle.Detail, PageStyle.List })
 				PageValues["Can" + s] = Allows(s) && !(s == PageStyle.Update && DisablePage.HasFlag(DisableFunction.CancelUpdate)) ? 1 : 0;
 			Html.Write(ctx, this, Xsl(style), PageValues, ErrorObjects.Count > 0 ? ErrorObjects.ErrorTable : null);
 		}

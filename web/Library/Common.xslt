@@ -62,8 +62,8 @@
         </xsl:for-each>
       </select>
       <input name="SearchValue" value="{$info/SearchValue}"/> <input type="submit" value="查询"/>
-      <xsl:if test="$info/CanInsert=1">&#160;<a href="WebInsertPage.aspx?Source={$source}">新增</a></xsl:if>
     </form>
+    <xsl:if test="$info/CanInsert=1"><p class="bar"><a href="WebInsertPage.aspx?Source={$source}">新增</a></p></xsl:if>
     <table class="grid">
       <tr>
         <xsl:for-each select="$c">
@@ -157,7 +157,7 @@
     <p class="bar">
       <xsl:if test="$info/CanUpdate=1"><a href="WebUpdatePage.aspx?Source={$source}&amp;ID={$info/ID}">修改</a></xsl:if>
       <xsl:if test="$info/CanDelete=1"><a href="WebDeletePage.aspx?Source={$source}&amp;ID={$info/ID}">删除</a></xsl:if>
-      <a href="WebListPage.aspx?Source={$source}">返回列表</a>
+      <xsl:if test="$info/CanList=1"><a href="WebListPage.aspx?Source={$source}">返回列表</a></xsl:if>
     </p>
   </xsl:template>
 </xsl:stylesheet>

@@ -37,6 +37,7 @@ public class OrganizationPageTests : IDisposable
         Assert.Contains("<td>合资公司</td>", html);
         Assert.DoesNotContain("华北大区", html);
         Assert.DoesNotContain("删除", html);
+        Assert.Contains("</form><p class=\"bar\"><a href=\"WebInsertPage.aspx?Source=Organization\">新增</a>", html);
 
         html = WebSite.LoggedIn("SHOP01", "clerk", "clerk").Get("WebListPage.aspx?Source=Organization");
         Assert.Contains("Source=Organization&amp;ID=5\">详细", html);
@@ -71,6 +72,8 @@ public class OrganizationPageTests : IDisposable
         string detail = site.Get("WebDetailPage.aspx?Source=Organization&ID=1");
         Assert.Contains("<td>系统管理员</td><td>管理员</td>", detail);
         Assert.Contains("Source=OrganizationDisable&amp;ID=1&amp;RetURL=", detail);
+        string kids = site.Get(WebUtility.HtmlDecode(Regex.Match(detail, "x.open\\('GET', '([^']+)'").Groups[1].Value));
+        Assert.Contains("<td>2</td><td>华北大区</td>", kids);
         Assert.Contains("此功能已关闭", site.Get("WebDeletePage.aspx?Source=Organization&ID=" + id));
         Assert.Equal(id, Col("ORG_ID", id));
     }

@@ -25,15 +25,16 @@
     <ul id="kids"/>
     <script>
       var x = new XMLHttpRequest();
+      x.responseType = 'document';
       x.onload = function () {
-        var r = x.responseXML.getElementsByTagName('SYS_ORGANIZATION');
-        for (var i = 0; i &lt; r.length; i++) {
-          var a = kids.appendChild(document.createElement('li')).appendChild(document.createElement('a')), v = function (n) { return r[i].getElementsByTagName(n)[0].textContent; };
+        var r = x.response.querySelectorAll('table.grid tr'), h = [].map.call(r[0].cells, function (c) { return c.textContent; });
+        for (var i = 1; i &lt; r.length; i++) {
+          var a = kids.appendChild(document.createElement('li')).appendChild(document.createElement('a')), v = function (n) { return r[i].cells[h.indexOf(n)].textContent; };
           a.href = 'WebDetailPage.aspx?Source=Organization&amp;ID=' + v('ORG_ID');
           a.textContent = v('ORG_NAME');
         }
       };
-      x.open('GET', 'WebListPage.aspx?Source=SelectChildOrg&amp;Xml=1&amp;ID=<xsl:value-of select="$id"/>');
+      x.open('GET', 'WebListPage.aspx?Source=SelectChildOrg&amp;ID=<xsl:value-of select="$id"/>');
       x.send();
     </script>
     <h3>用户</h3>

@@ -44,9 +44,12 @@ public class KaopinCodeTableTests : IDisposable
         Assert.Equal(next.ToString(), id);
         Assert.Equal("1|" + DateTime.Today.ToString("yyyy-MM-dd"), WebSite.Sql("SELECT CONCAT(SK_CREATE_ID, '|', DATE(SK_CREATE_DATE)) FROM SYS_KAOPIN WHERE SK_ID = @p0", id));
 
-        string detail = site.Post("WebUpdatePage.aspx?Source=Kaopin&ID=" + id, Evaluation("迟到", "2", "-2", "2025-01-06", "测试丙"));
+        site.Post("WebInsertPage.aspx?Source=KaopinReason", "SYS_KAOPIN_REASON.KR_REASON", "测试周末", "SYS_KAOPIN_REASON.KR_FENZHI", "4");
+        string kr = Id(site);
+        string detail = site.Post("WebUpdatePage.aspx?Source=Kaopin&ID=" + id, Evaluation("测试周末", kr, "-2", "2025-01-06", "测试丙"));
+        Assert.Contains("<th>考评原因</th><td>测试周末</td>", detail);
         Assert.Contains("<th>修改人</th><td>系统管理员</td>", detail);
-        Assert.Equal("2|-2|1", WebSite.Sql("SELECT CONCAT(SK_KR_ID, '|', SK_FENZHI, '|', SK_UPDATE_ID) FROM SYS_KAOPIN WHERE SK_ID = @p0", id));
+        Assert.Equal(kr + "|-2|1", WebSite.Sql("SELECT CONCAT(SK_KR_ID, '|', SK_FENZHI, '|', SK_UPDATE_ID) FROM SYS_KAOPIN WHERE SK_ID = @p0", id));
 
         site.Post("WebDeletePage.aspx?Source=Kaopin&ID=" + id);
         Assert.Null(WebSite.Sql("SELECT SK_ID FROM SYS_KAOPIN WHERE SK_ID = @p0", id));
@@ -77,13 +80,16 @@ public class KaopinCodeTableTests : IDisposable
     }
 
     [Fact]
-    public void Reasons_are_inserted_with_a_new_key_updated_in_place_and_deleted()
+    public void Reasons_are_inserted_with_a_new_key_offered_by_the_picker_updated_in_place_and_deleted()
     {
         var site = WebSite.LoggedIn("HQ", "admin", "admin");
+        const string picker = "WebInitPage.aspx?Source=MidSearchPage&SearchType=KR&Field=SYS_KAOPIN.SK_KR_ID";
+        Assert.DoesNotContain("测试加班", site.Get(picker));
         object next = Convert.ToInt32(WebSite.Sql("SELECT UNI_NEXT FROM SYS_UNI_ID WHERE UNI_TABLE = 'SYS_KAOPIN_REASON'")) + 1;
         Assert.Contains("<td>测试加班</td>", site.Post("WebInsertPage.aspx?Source=KaopinReason", "SYS_KAOPIN_REASON.KR_REASON", "测试加班", "SYS_KAOPIN_REASON.KR_FENZHI", "3"));
         string id = Id(site);
         Assert.Equal(next.ToString(), id);
+        Assert.Contains("pick('" + id + "', this.textContent)\">测试加班</a>", site.Get(picker));
 
         Assert.Contains("<td>4</td>", site.Post("WebUpdatePage.aspx?Source=KaopinReason&ID=" + id, "SYS_KAOPIN_REASON.KR_REASON", "测试加班", "SYS_KAOPIN_REASON.KR_FENZHI", "4"));
         Assert.Equal(id, Id(site));

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.Linq;
+using System.Web;
 using MySqlConnector;
 
 namespace Elderel.Library2.Data
@@ -197,26 +198,22 @@ namespace Elderel.Library2.Data
 		}
 	}
 
-	// The (value, name) list of a picker code, read with SYS_MID_SEARCH.MS_SQL and kept until CancelCache.
+	// The (value, name) list of a picker code, read with SYS_MID_SEARCH.MS_SQL and kept for the rest of the request
+	// (or until CancelCache), so a list never outlives what the pages save.
 	public class MidSearchItem
 	{
-		static readonly Dictionary<string, DataTable> cache = new Dictionary<string, DataTable>();
+		static Dictionary<string, DataTable> Cache => (Dictionary<string, DataTable>)(HttpContext.Current.Items[typeof(MidSearchItem)]
+			?? (HttpContext.Current.Items[typeof(MidSearchItem)] = new Dictionary<string, DataTable>()));
 
-		public static void CancelCache(string midSearchCode)
-		{
-			lock (cache) cache.Remove(midSearchCode);
-		}
+		public static void CancelCache(string midSearchCode) => Cache.Remove(midSearchCode);
 
 		internal static DataTable Items(string code, MySqlConnection conn)
 		{
-			lock (cache)
-			{
-				if (cache.TryGetValue(code, out DataTable t)) return t;
-				var ds = new DataSet();
-				string sql = Db.Scalar(conn, "SELECT MS_SQL FROM SYS_MID_SEARCH WHERE MS_CODE = @p0", code).ToString();
-				t = sql == "" ? new DataTable() : Db.Load(ds, "MID_SEARCH", new MySqlCommand(sql, conn));
-				return cache[code] = t;
-			}
+			if (Cache.TryGetValue(code, out DataTable t)) return t;
+			var ds = new DataSet();
+			string sql = Db.Scalar(conn, "SELECT MS_SQL FROM SYS_MID_SEARCH WHERE MS_CODE = @p0", code).ToString();
+			t = sql == "" ? new DataTable() : Db.Load(ds, "MID_SEARCH", new MySqlCommand(sql, conn));
+			return Cache[code] = t;
 		}
 
 		internal static string Name(string code, string value, MySqlConnection conn) =>

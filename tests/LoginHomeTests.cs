@@ -31,6 +31,8 @@ public class LoginHomeTests : IDisposable
         Assert.Equal("该用户处于锁定状态", locking.Login("HQ", "trylock", "pw"));
         Assert.Equal("0", WebSite.Sql("SELECT USER_ACTIVE FROM UR_USERS WHERE USER_ID = 92").ToString());
         Assert.Equal("该用户处于锁定状态", new WebSite().Login("HQ", "trylock", "pw"));
+        WebSite.Sql("UPDATE UR_USERS SET USER_UNLOCK_DATE = '9999/12/31' WHERE USER_ID = 92");
+        Assert.Equal("该用户处于锁定状态", new WebSite().Login("HQ", "trylock", "pw"));
         WebSite.Sql("UPDATE UR_USERS SET USER_UNLOCK_DATE = @p0 WHERE USER_ID = 92", DateTime.Now.AddMinutes(-1).ToString());
         Assert.Equal(Home, new WebSite().Login("HQ", "trylock", "pw"));
     }

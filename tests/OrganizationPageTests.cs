@@ -117,6 +117,8 @@ public class OrganizationPageTests : IDisposable
         Assert.Equal(new[] { "0", "0" }, new[] { Col("ORG_ACTIVE", parent), Col("ORG_ACTIVE", child) });
         site.Get($"WebInitPage.aspx?Source=OrganizationEnable&ID={child}{ret}");
         Assert.Equal(new[] { "0", "1" }, new[] { Col("ORG_ACTIVE", parent), Col("ORG_ACTIVE", child) });
+        site.Get($"WebInitPage.aspx?Source=OrganizationEnable&ID={parent}&RetURL=" + WebUtility.UrlEncode(new Uri(site.Url, "WebListPage.aspx?Source=Organization").ToString()));
+        Assert.EndsWith("Source=HomePage", site.Url.ToString());
     }
 
     [Fact]

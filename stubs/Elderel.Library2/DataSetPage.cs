@@ -39,7 +39,7 @@ namespace Elderel.Library2.Data
 		{
 			HttpRequest req = ctx.Request;
 			Alias = alias;
-			RetURL = req.QueryString["RetURL"];
+			RetURL = Html.LocalUrl(req.QueryString["RetURL"]);
 			Key = req.QueryString["ID"];
 			if (SupportFunction && !FunctionRight.Has(FunctionKey))
 				throw new ErrorPageException("无权访问", "您没有使用此功能的权限。");

@@ -158,6 +158,10 @@ namespace Elderel.Library2.Web
 			return v is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(v);
 		}
 
+		// A return address is followed only when it is relative and inside the site; else null.
+		internal static string LocalUrl(string url) =>
+			url != null && Uri.IsWellFormedUriString(url, UriKind.Relative) && !url.StartsWith("/") && !url.StartsWith("\\") ? url : null;
+
 		// <Data><TABLE><COLUMN>value</COLUMN>...</TABLE>...</Data>: one element per row, every column present.
 		internal static string ToXml(System.Data.DataSet ds, params DataTable[] extra)
 		{

@@ -157,7 +157,7 @@ namespace Elderel.Library2.Web
 
 		public XmlHttpGenerator Generator { get; }
 		protected virtual void ProcessPostPage() { }
-		protected void RedirectRetURL() => Response.Redirect(Request.QueryString["RetURL"] ?? "WebInitPage.aspx?Source=HomePage");
+		protected void RedirectRetURL() => Response.Redirect(Html.LocalUrl(Request.QueryString["RetURL"]) ?? "WebInitPage.aspx?Source=HomePage");
 
 		internal override void Run()
 		{

@@ -37,7 +37,7 @@ namespace Elderel.Organization
             if (sqlCon == string.Empty)
                 sqlCon = "WHERE ORG_PARENT_ID = -1";
             else
-                sqlCon += "AND ORG_PARENT_ID = -1";
+                sqlCon += " AND ORG_PARENT_ID = -1";
             //调用父类的方法
             base.FillListTables(viewInfo, sqlCon, order, pageNumber, int.MaxValue, isPost);
 		}

@@ -29,6 +29,9 @@ namespace Elderel.Organization
 			string ID = Request.QueryString["ID"].ToString();
 			((OrganizationDataSet)this.Source).SetOrganizationEnable(ID);
 			string _strRetURL = Request.QueryString["RetURL"].ToString();
+			// Only a relative address inside the site is followed; any other goes to the home page.
+			if (!System.Uri.IsWellFormedUriString(_strRetURL, System.UriKind.Relative) || _strRetURL.StartsWith("/") || _strRetURL.StartsWith("\\"))
+				_strRetURL = "WebInitPage.aspx?Source=HomePage";
 			Response.Redirect(_strRetURL);
 		}
 

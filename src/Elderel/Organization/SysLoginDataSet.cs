@@ -85,7 +85,7 @@ namespace Elderel.Organization
 				try 
 				{
 					DateTime userDate =	DateTime.Parse(rowUser["USER_UNLOCK_DATE"].ToString());
-					if (userDate >= DateTime.Now && userDate <= DateTime.Now.AddMinutes(10))
+					if (userDate >= DateTime.Now)
 						throw new UserLockedException();
 				}
 				catch (UserLockedException ex) 

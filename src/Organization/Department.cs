@@ -28,11 +28,11 @@ namespace Organization
 			// literal; a null id becomes an empty string.
 			string sql = "select * from vw_depts where deptid='{0}'";
 			sql = string.Format(sql,(_deptID ?? "").Replace("'", "''"));
-            JHSoft.IDAL.DBOperator operator1 = JHSoft.IDAL.DBOperatorFactory.GetDBOperator();
+            JHSoft.IDAL.DBOperator dbOperator = JHSoft.IDAL.DBOperatorFactory.GetDBOperator();
             // The reader is handed to the callback, so fields are filled only while
             // ExecSQLReIDataReader runs; when no row matches, Name and ParentID stay null.
-            operator1.SaveIDataReader += getDeptAttribute;
-            operator1.ExecSQLReIDataReader(sql);
+            dbOperator.SaveIDataReader += getDeptAttribute;
+            dbOperator.ExecSQLReIDataReader(sql);
 		}
 
         private object getDeptAttribute(IDataReader dr)
@@ -151,9 +151,9 @@ namespace Organization
 					m_Children = new DepartmentCollection();
 					string sql = "Select * from vw_depts Where DeptParentID='{0}'";
 					sql = string.Format(sql,(m_ID ?? "").Replace("'", "''"));
-                    JHSoft.IDAL.DBOperator operator1 = JHSoft.IDAL.DBOperatorFactory.GetDBOperator();
-                    operator1.SaveIDataReader += getChildDeptAttribute;
-                    operator1.ExecSQLReIDataReader(sql);
+                    JHSoft.IDAL.DBOperator dbOperator = JHSoft.IDAL.DBOperatorFactory.GetDBOperator();
+                    dbOperator.SaveIDataReader += getChildDeptAttribute;
+                    dbOperator.ExecSQLReIDataReader(sql);
 				}
 				return m_Children;
 			}
@@ -186,9 +186,9 @@ namespace Organization
 					// Only users with deleteFlag=0 are listed.
 					string sql = "Select * from vw_users Where DeptID='{0}' and deleteFlag=0";
 					sql = string.Format(sql,(m_ID ?? "").Replace("'", "''"));
-                    JHSoft.IDAL.DBOperator operator1 = JHSoft.IDAL.DBOperatorFactory.GetDBOperator();
-                    operator1.SaveIDataReader += getUsersAttribute;
-                    operator1.ExecSQLReIDataReader(sql);
+                    JHSoft.IDAL.DBOperator dbOperator = JHSoft.IDAL.DBOperatorFactory.GetDBOperator();
+                    dbOperator.SaveIDataReader += getUsersAttribute;
+                    dbOperator.ExecSQLReIDataReader(sql);
 				}
 				return m_Members;
 			}

@@ -103,11 +103,11 @@ namespace Organization
             // Only the first item's OrganizationId is used for the delete, so every item in the
             // list is expected to belong to that same unit; an empty list throws here before
             // anything is deleted.
-            DeleteOrganizationCotrolCityData(list[0].OrganizationId.ToString());
+            DeleteOrganizationControlCityData(list[0].OrganizationId.ToString());
 
-            foreach (SubSonic.Generated.OrganizationControlCity OrganizationControlCity in list)
+            foreach (SubSonic.Generated.OrganizationControlCity controlCity in list)
             {
-                OrganizationControlCity.Save();
+                controlCity.Save();
             }            
         }
 
@@ -115,7 +115,7 @@ namespace Organization
         /// ¨ú±o²[µ|¥i¥H¬d¬Ý©Ò¦³¦a¥Î®É
         /// </summary>
         /// <param name="organizationId">OrganizationId</param>
-        private void DeleteOrganizationCotrolCityData(string organizationId)
+        private void DeleteOrganizationControlCityData(string organizationId)
         {
             Query qry = SubSonic.Generated.OrganizationControlCity.CreateQuery();
             qry.QueryType = QueryType.Delete;

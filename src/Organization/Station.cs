@@ -21,9 +21,9 @@ namespace Organization
 			m_ID = _RankID;
 			string sql = "select * from Station where PosiID='{0}'";
 			sql = string.Format(sql,(_RankID ?? "").Replace("'", "''"));
-            JHSoft.IDAL.DBOperator operator1 = JHSoft.IDAL.DBOperatorFactory.GetDBOperator();
-            operator1.SaveIDataReader += getStationAttribute;
-            operator1.ExecSQLReIDataReader(sql);
+            JHSoft.IDAL.DBOperator dbOperator = JHSoft.IDAL.DBOperatorFactory.GetDBOperator();
+            dbOperator.SaveIDataReader += getStationAttribute;
+            dbOperator.ExecSQLReIDataReader(sql);
 		}
 
         private object getStationAttribute(IDataReader dr)

@@ -156,7 +156,7 @@ namespace Elderel.Organization
 					// found from it by offset.
 					SolarLunar.SolarToLunar(tempday, lFirstDay);
 					DateTime tempD = firstOfMonth;
-					int live = 0;
+					int offset = 0;
 					// Adds full weeks until the day after the last week falls outside the month,
 					// giving 4 to 6 rows of 7 days. Example: a 31-day month starting on a Saturday
 					// needs 6 weeks, 42 cells.
@@ -164,10 +164,10 @@ namespace Elderel.Organization
 					{
 						for (int i = 0; i < 7; i++)
 						{
-							this.Tables["DateDescription"].Rows.Add(this.GetDateDescription(tempday, live, lFirstDay));
-							live++;
+							this.Tables["DateDescription"].Rows.Add(this.GetDateDescription(tempday, offset, lFirstDay));
+							offset++;
 						}
-						tempD = tempday.AddDays(live);
+						tempD = tempday.AddDays(offset);
 					}
 					while(tempD.Month == currentMonth);
 

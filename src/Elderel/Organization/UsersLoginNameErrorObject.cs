@@ -62,9 +62,9 @@ namespace Elderel.Organization
 			// not from value.
 			DataRow row = this.PostDataSet.Tables["UR_USERS"].Rows[0];
 			string orgID = row["hdUSER_ORG_ID"].ToString();
-			string userId = row["USER_LOGIN_NAME"].ToString();
+			string loginName = row["USER_LOGIN_NAME"].ToString();
 			// 判断登陆帐号
-			string mysql = string.Format("SELECT COUNT(1) FROM UR_USERS WHERE USER_ORG_ID = '{0}' AND USER_LOGIN_NAME = '{1}'", orgID.Replace("'", "''"), userId.Replace("'", "''"));
+			string mysql = string.Format("SELECT COUNT(1) FROM UR_USERS WHERE USER_ORG_ID = '{0}' AND USER_LOGIN_NAME = '{1}'", orgID.Replace("'", "''"), loginName.Replace("'", "''"));
 			// This returns true, meaning valid, only when no matching row is found.
 			return ((Elderel.Library2.Utility.DataSetUtil.ExecuteScalar(mysql, ((BaseDataSet)this.DataSet).DbConnection).ToString()) == "0");
 		}

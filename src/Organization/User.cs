@@ -96,14 +96,12 @@ namespace Organization
             ids = "'" + ids.Replace("'", "''").Replace(",", "','") + "'";
             string sql = "select * from vw_Depts where deptID in(" + ids + ")";
 
-            DataSet ds = new DataSet();
-            ds = dbOperator.ExecSQLReDataSet(sql);
-            return ds;
+            return dbOperator.ExecSQLReDataSet(sql);
         }
 
         public string GetRoleDepts(string strRoleCode)
         {
-            DataSet ds = new DataSet();
+            DataSet ds;
             object[] paras = { this.ID, strRoleCode };
 
             // This role code lists every department; any other code goes through pt_RoleDepts with
@@ -142,12 +140,10 @@ namespace Organization
 
         public DataSet ListUsers(string strRole)
         {
-            DataSet ds = new DataSet();
             string ids = GetRoleDepts(strRole);
             ids = "'" + ids.Replace("'", "''").Replace(",", "','") + "'";
             string strSql = "select * from vw_Users where deptID in(" + ids + ") and DeleteFlag=0";
-            ds = dbOperator.ExecSQLReDataSet(strSql);
-            return ds;
+            return dbOperator.ExecSQLReDataSet(strSql);
         }
 
 

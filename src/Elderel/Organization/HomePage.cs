@@ -50,7 +50,7 @@ namespace Elderel.Organization
 			{
 				throw new ErrorPageException();
 			}
-			HomepageDataSet dataSet = ((HomepageDataSet)Source);
+			HomepageDataSet dataSet = (HomepageDataSet)Source;
 			// The value must already be known to parse, because NowDate parses it again.
 			dataSet.NowDate = WebUtil.GetDefaultStr(tmpDate);
 			dataSet.CalendarType = CalendarType.Month;

@@ -248,11 +248,11 @@ namespace Elderel.Organization
                 throw ex;
             }
 
-            DataTable moveTable = this.PostDataSet.Tables["ORG_MERGE"];
-            string moveId = moveTable.Rows[0]["ORG_ID"].ToString();
-            string destId = moveTable.Rows[0]["hdDEST_ID"].ToString();
+            DataTable mergeTable = this.PostDataSet.Tables["ORG_MERGE"];
+            string mergeId = mergeTable.Rows[0]["ORG_ID"].ToString();
+            string destId = mergeTable.Rows[0]["hdDEST_ID"].ToString();
             //调用机构的合并过程
-            this.MergeTree(moveId, destId, "ORG_UNITE", "ORG_ACTIVE");
+            this.MergeTree(mergeId, destId, "ORG_UNITE", "ORG_ACTIVE");
         }
         #endregion
         #region 组织机构的有效和无效状态
@@ -290,8 +290,7 @@ namespace Elderel.Organization
             string safeOrgID = OrgID == null ? OrgID : OrgID.Replace("'", "''");
             //条件，该组织机构下的有效机构总个数
             string mysql = string.Format("SELECT COUNT(*) AS COUNTS FROM SYS_ORGANIZATION WHERE (ORG_PARENT_ID = '{0}')  AND (ORG_ACTIVE = 1 OR ORG_ACTIVE IS NULL)", safeOrgID);
-            int counts = 0; 
-            counts =int.Parse( Elderel.Library2.Utility.DataSetUtil.ExecuteScalar(mysql, DbConnection).ToString());
+            int counts = int.Parse(Elderel.Library2.Utility.DataSetUtil.ExecuteScalar(mysql, DbConnection).ToString());
             // The check runs before the update, so a unit that still has active children stays
             // unchanged.
             if (counts > 0) throw new DisableErrorException();

@@ -57,8 +57,7 @@ namespace Elderel.Organization
 			if(style == PageStyle.Delete)
 			{
 				string mysql = string.Format("SELECT COUNT(*) AS COUNTS FROM UR_USERS_PART WHERE (UP_PART_ID = '{0}')", key == null ? key : key.ToString().Replace("'", "''"));
-				int counts = 0; 
-				counts =int.Parse( Elderel.Library2.Utility.DataSetUtil.ExecuteScalar(mysql, DbConnection).ToString());
+				int counts = int.Parse(Elderel.Library2.Utility.DataSetUtil.ExecuteScalar(mysql, DbConnection).ToString());
 				// Any link row in UR_USERS_PART blocks deletion, whatever the state of the user.
 				if(counts > 0) throw new DeleteErrorException();
 			}

@@ -62,7 +62,7 @@ namespace Elderel.Organization.Inf
 			//处理此次用户对岗位表功能数据的增加与更新 
 			for (int rowIndex = 0; rowIndex < PostDataSet.Tables["SYS_FUNCTION"].Rows.Count; rowIndex++)
 			{
-				DataRow oldRow = (DataRow)PostDataSet.Tables["SYS_FUNCTION"].Rows[rowIndex];
+				DataRow oldRow = PostDataSet.Tables["SYS_FUNCTION"].Rows[rowIndex];
 				if(oldRow["FN_ID"] != null && oldRow["FN_ID"].ToString() != String.Empty)	//排除空记录
 				{
 					DataTable table = Tables["SYS_PART_FUNC"];
@@ -77,7 +77,7 @@ namespace Elderel.Organization.Inf
 			//处理此次用户对岗位表子功能数据的增加与更新 
 			for (int rowIndex = 0; rowIndex < PostDataSet.Tables["SYS_SUB_FUNC"].Rows.Count; rowIndex++)
 			{
-				DataRow oldRow = (DataRow)PostDataSet.Tables["SYS_SUB_FUNC"].Rows[rowIndex];
+				DataRow oldRow = PostDataSet.Tables["SYS_SUB_FUNC"].Rows[rowIndex];
 				if(oldRow["SF_ID"] != null && oldRow["SF_ID"].ToString() != String.Empty)	//排除空记录
 				{
 					DataTable table = Tables["SYS_PART_SUB_FUNC"];
